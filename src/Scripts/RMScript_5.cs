@@ -121,4 +121,9 @@ public partial class RMScript : RandomMap {
    private int m_CurrentObjectIndex = 1;
    private int m_CurrentAreaIndex = 1;
    private int m_MaxPopAllowed = 180;
+
+   // the 20 waves of SetupWaves, all started before the generals attack at 2000 s
+   private int AmountOfWaves = 20;
+   private float StartDelay = 120.0f;
+   private float WaveInterval = 90.0f;
 }

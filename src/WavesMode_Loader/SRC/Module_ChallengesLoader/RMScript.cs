@@ -3,6 +3,13 @@ using System.Collections.Generic;
 
 public partial class RMScript : RandomMap
 {
+    private bool _bIsLegendary;
+    private bool _bIsRepeat;
+    private bool _bIsElite;
+    private bool _isMapCoop;
+    private int _mainPlayerId;
+    private int _coopPlayerId;
+
     void AddSpecialEnemyBoosts(bool bIsElite, bool bIsLegendary, int nTeam, bool upgradeTech)
     {
         for (int iPlayer = 1; iPlayer < cNumberPlayers; iPlayer++)
