@@ -40,8 +40,8 @@ public partial class RMScript : RandomMap
                     CreateTrigger("p" + iPlayer + "setWallsAndTowersToAge4", true, true);
                     for (int age = 1; age <= 4; ++age)
                     {
-                        TriggerEffect_SetTechStatus(iPlayer, UtilsCH_GetMiscTechByTypeAndAge(iPlayer, MiscTechType.TechWAL, age), 2);
-                        TriggerEffect_SetTechStatus(iPlayer, UtilsCH_GetMiscTechByTypeAndAge(iPlayer, MiscTechType.TechTOW, age), 2);
+                        TriggerEffect_SetTechStatus(iPlayer, UtilsCH_GetMiscTechByTypeAndAge(iPlayer, MiscTechType.TechWAL, age), m_TechStatusActive);
+                        TriggerEffect_SetTechStatus(iPlayer, UtilsCH_GetMiscTechByTypeAndAge(iPlayer, MiscTechType.TechTOW, age), m_TechStatusActive);
                     }
                 }
 
@@ -78,26 +78,26 @@ public partial class RMScript : RandomMap
         CreateTrigger("p" + playerId + "setWallsAndTowersToAgeS", true, true);
 
         // wall tech
-        TriggerEffect_SetTechStatus(playerId, 53, 2);
-        TriggerEffect_SetTechStatus(playerId, 54, 2);
+        TriggerEffect_SetTechStatus(playerId, 53, m_TechStatusActive);
+        TriggerEffect_SetTechStatus(playerId, 54, m_TechStatusActive);
 
         // tower tech
-        TriggerEffect_SetTechStatus(playerId, 268, 2);
+        TriggerEffect_SetTechStatus(playerId, 268, m_TechStatusActive);
 
         // tower upgrades
         if (UtilsCH_IsCivMatching(playerId, 5 /* Norse */))
         {
-            TriggerEffect_SetTechStatus(playerId, 1502, 2);
-            TriggerEffect_SetTechStatus(playerId, 1503, 2);
-            TriggerEffect_SetTechStatus(playerId, 1504, 2);
-            TriggerEffect_SetTechStatus(playerId, 302, 2); // just to be sure
+            TriggerEffect_SetTechStatus(playerId, 1502, m_TechStatusActive);
+            TriggerEffect_SetTechStatus(playerId, 1503, m_TechStatusActive);
+            TriggerEffect_SetTechStatus(playerId, 1504, m_TechStatusActive);
+            TriggerEffect_SetTechStatus(playerId, 302, m_TechStatusActive); // just to be sure
         }
         else
         {
-            TriggerEffect_SetTechStatus(playerId, 57, 2);
-            TriggerEffect_SetTechStatus(playerId, 58, 2);
-            TriggerEffect_SetTechStatus(playerId, 59, 2);
-            TriggerEffect_SetTechStatus(playerId, 302, 2); // just to be sure
+            TriggerEffect_SetTechStatus(playerId, 57, m_TechStatusActive);
+            TriggerEffect_SetTechStatus(playerId, 58, m_TechStatusActive);
+            TriggerEffect_SetTechStatus(playerId, 59, m_TechStatusActive);
+            TriggerEffect_SetTechStatus(playerId, 302, m_TechStatusActive); // just to be sure
         }
     }
 
@@ -129,7 +129,7 @@ public partial class RMScript : RandomMap
 
         for (int age2 = 2; age2 <= age; ++age2)
         {
-            TriggerEffect_SetTechStatus(playerId, UtilsCH_GetAgeTechID(playerId, age2), 2);
+            TriggerEffect_SetTechStatus(playerId, UtilsCH_GetAgeTechID(playerId, age2), m_TechStatusActive);
         }
     }
 
