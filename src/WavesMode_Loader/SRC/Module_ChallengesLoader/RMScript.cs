@@ -549,10 +549,10 @@ public partial class RMScript : RandomMap
         TriggerEffect_QuestVarSet("SCN_DESTROYWALL", 1);
 
         // spawn babylon boat full of units
-        string gBBoat = UtilsCH_GetUtilityBoat(7);
-        UtilsCT_ModifyUnitHealth(7, gBBoat, 90000.0f);
+        string szBabylonBoat = UtilsCH_GetUtilityBoat(7);
+        UtilsCT_ModifyUnitHealth(7, szBabylonBoat, 90000.0f);
 
-        UtilsWA_SpawnTransport(1800.0f, 7, gBBoat, new List<UnitDataSet> { new UnitDataSet("Ba_Arc_Bowman", 3), new UnitDataSet("Ba_Inf_RoyalGuard", 5), new UnitDataSet("Ba_Inf_ShieldBearer", 3), new UnitDataSet("Ba_Arc_WarChariot", 3), new UnitDataSet("Ba_Cav_Lancer", 2), new UnitDataSet("BabylonGeneral", 1)}, new List<string> { UtilsAH_ConvertAreaToTriggerString("Quest_Area_E") }, new List<string> { GetTriggerLocationString(255, 405) }, new List<string> { UtilsAH_ConvertAreaToTriggerString("Quest_Area_D") });
+        UtilsWA_SpawnTransport(1800.0f, 7, szBabylonBoat, new List<UnitDataSet> { new UnitDataSet("Ba_Arc_Bowman", 3), new UnitDataSet("Ba_Inf_RoyalGuard", 5), new UnitDataSet("Ba_Inf_ShieldBearer", 3), new UnitDataSet("Ba_Arc_WarChariot", 3), new UnitDataSet("Ba_Cav_Lancer", 2), new UnitDataSet("BabylonGeneral", 1)}, new List<string> { UtilsAH_ConvertAreaToTriggerString("Quest_Area_E") }, new List<string> { GetTriggerLocationString(255, 405) }, new List<string> { UtilsAH_ConvertAreaToTriggerString("Quest_Area_D") });
 
         SwitchToTrigger(UtilsAH_AddTrigger_ATTACK_COMPLETE(1800.0f, true));
         TriggerCondition_UnitsInAreaOfPosition(UtilsAH_ConvertAreaToTriggerString("Quest_Area_D"), 7, "BabylonGeneral", 25.0f, ">", 0);
