@@ -34,7 +34,7 @@ public partial class RMScript : RandomMap
     }
 
     // Day and night in turn, each for 300 s: each trigger, once its time is up, sets its lighting and starts the other.
-    private void SetDayNigthCycle(bool bIsRepeat)
+    private void SetDayNightCycle(bool bIsRepeat)
     {
         SetMapLighting(bIsRepeat);
         int nNightTrigger = CreateTrigger("UtilsGT_Night", true, false);

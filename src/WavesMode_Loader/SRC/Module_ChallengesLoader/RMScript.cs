@@ -483,7 +483,7 @@ public partial class RMScript : RandomMap
 
         if (VariableGet("UseDayNigthCycle", false))
         {
-            SetDayNigthCycle(_bIsRepeat);
+            SetDayNightCycle(_bIsRepeat);
         }
         else
         {
